@@ -44,8 +44,8 @@ class Js
     {
         m = model;
         foreach (var c in m.SyntaxTree.GetRoot().DescendantNodes().OfType<ClassDeclarationSyntax>())
-            if (!Has(m.GetDeclaredSymbol(c), "Imported"))
-                Class(c, m.GetDeclaredSymbol(c));
+            if (m.GetDeclaredSymbol(c) is var t && !Has(t, "Imported"))
+                Class(c, t);
     }
 
     void Class(ClassDeclarationSyntax c, INamedTypeSymbol t)
