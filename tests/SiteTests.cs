@@ -159,6 +159,8 @@ public class SiteTests : IDisposable
         driver.SwitchTo().Frame("QuoteSurvey");
         OpenDialog();
         driver.FindElement(By.Id("name")).SendKeys("Ann <Lee>");
+        Button("Submit");
+        Assert.Equal(true, Js("return $('#email').parent().hasClass('flagged')"));
         driver.FindElement(By.Id("email")).SendKeys("ann@site.example");
         Button("Submit");
         Until(() => driver.FindElements(By.XPath("//div[contains(@class,'ui-dialog')]//*[starts-with(text(),'Hi Ann <Lee>,')]")).Count > 0);

@@ -362,10 +362,9 @@ namespace Webcaster
                     if (!Rx.EmailFilter.Test(QData.email))
                     {
                         var jo = jQuery.Select("#email");
-                        // A field is only flagged once it has had focus ("benThere"), so the blur
-                        // handler does not mark fields the visitor has not reached yet; on Submit,
-                        // untouched empty fields pass this check.
-                        if ((bool)jo.GetDataValue("benThere"))
+                        // On blur a field is only flagged once it has had focus ("benThere"), so
+                        // fields the visitor has not reached yet are not marked; Submit checks all.
+                        if (e.Type != jQueryEvent.BLUR || (bool)jo.GetDataValue("benThere"))
                         {
                             jo.Focus().Closest("div").AddClass("flagged");
                             po.PreventOk = true;
@@ -375,7 +374,7 @@ namespace Webcaster
                     if (string.IsNullOrEmpty(QData.name))
                     {
                         var jo = jQuery.Select("#name");
-                        if ((bool)jo.GetDataValue("benThere"))
+                        if (e.Type != jQueryEvent.BLUR || (bool)jo.GetDataValue("benThere"))
                         {
                             jo.Focus().Closest("div").AddClass("flagged");
                             po.PreventOk = true;

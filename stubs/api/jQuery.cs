@@ -45,6 +45,7 @@ namespace jQueryApi
         public const string BLUR = "blur";
         public const string FOCUS = "focus";
         public Element Target;
+        public string Type;
     }
 
     public class jQueryPosition { public double Top; }
