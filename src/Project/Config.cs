@@ -8,6 +8,6 @@ namespace Project
         // the app server, with the mail service under it
         public static string AppPath;
         // the site's images, the spinner among them
-        public static string ImgPath2;
+        public static string ImgPath;
     }
 }

@@ -28,7 +28,7 @@ namespace Webcaster
                     return;
                 MyCss.AddStyleOnce(typeof(Main).FullName, Css);
                 Config.AppPath = "/sytenex/base/App";
-                Config.ImgPath2 = "/sytenex/base/images";
+                Config.ImgPath = "/sytenex/base/images";
                 // jQuery UI is loaded synchronously so it exists before other code runs; cache
                 // true keeps the URL free of a cache-busting parameter.
                 jQuery.Ajax(new jQueryAjaxOptions("url", "//ajax.googleapis.com/ajax/libs/jqueryui/1/jquery-ui.min.js",

@@ -4,7 +4,7 @@ using Project;
 namespace ZendeNex
 {
     /// <summary>
-    /// A spinner in the middle of the page while the visitor waits; its image is under Config.ImgPath2.
+    /// A spinner in the middle of the page while the visitor waits; its image is under Config.ImgPath.
     /// </summary>
     public static class Surface
     {
@@ -16,7 +16,7 @@ namespace ZendeNex
         public static void SpinnerPreload()
         {
             if (Spinner == null)
-                Spinner = jQuery.FromHtml("<img style='position:fixed;top:45%;left:50%;z-index:2000' src='" + Config.ImgPath2 + "/spinner.gif'/>");
+                Spinner = jQuery.FromHtml("<img style='position:fixed;top:45%;left:50%;z-index:2000' src='" + Config.ImgPath + "/spinner.gif'/>");
         }
 
         public static void SpinnerOn()
