@@ -275,13 +275,13 @@ namespace Webcaster
             Snsb.Defer(delegate
             {
                 QData.items.Clear();
-                var baseoff = 0d;
+                var totalHours = 0d;
                 var inputs = jQuery.Select("input[type='radio'],input[type='checkbox']");
                 foreach (var element in inputs)
                 {
                     var input = jQuery.FromElement(element);
                     var num = int.Parse(input.GetAttribute("value"));
-                    var Id = "WS" + num;
+                    var id = "WS" + num;
                     if (input.Is(":checked"))
                     {
                         var cmult = jQuery.Select("input[name='mult" + num + "']").GetValue().Trim();
@@ -296,21 +296,20 @@ namespace Webcaster
                         // Each ticked item adds its hours times its multiplier to the running
                         // total, and the row keeps id, multiplier, hours and description in that
                         // order, which GenerateTable reads by index.
-                        var itemval = val * mult;
-                        baseoff += itemval;
-                        QData.items[Id] = new List<object>(Id, mult, val, description);
+                        totalHours += val * mult;
+                        QData.items[id] = new List<object>(id, mult, val, description);
                     }
                     else
                     {
                         // Unticked items are removed by key so the dictionary only ever holds the
                         // current selection; deleting an absent key does nothing.
-                        Type.DeleteField(QData.items, Id);
+                        Type.DeleteField(QData.items, id);
                     }
                 }
                 // The price range is total hours times the two rates, rounded to whole dollars.
                 // For example 10 hours gives 460 to 550.
-                QData.min = (int)Math.Round(baseoff * MinRate);
-                QData.max = (int)Math.Round(baseoff * MaxRate);
+                QData.min = Math.Round(totalHours * MinRate);
+                QData.max = Math.Round(totalHours * MaxRate);
                 jQuery.Select("#TheQuote").Html(string.Format("${0} - ${1}", QData.min, QData.max));
             });
         }
