@@ -256,11 +256,11 @@ namespace Webcaster
                     if (!Calc.Mobile)
                         jQuery.Select(".section").On(jQueryEvent.CLICK, e =>
                         {
-                            var tr = jQuery.FromElement(e.Target);
+                            var target = jQuery.FromElement(e.Target);
 
                             // On desktop a click in a section moves the quote box level with that
                             // section.
-                            var offset = tr.Closest(".section").GetOffset().Top;
+                            var offset = target.Closest(".section").GetOffset().Top;
 
                             jQuery.Select("#Quote").Stop(true).Animate(new Dictionary("margin-top", offset));
                         });
